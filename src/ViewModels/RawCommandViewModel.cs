@@ -1,0 +1,10 @@
+namespace DeviceProxy.ViewModels
+{
+    /// <summary>
+    /// Request body that carries one raw command string.
+    /// </summary>
+    public class RawCommandViewModel
+    {
+        public string Command { get; set; }
+    }
+}
