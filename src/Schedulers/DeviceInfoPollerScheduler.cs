@@ -37,7 +37,7 @@ namespace DeviceProxy.Schedulers
             }
             catch (Exception e)
             {
-                _logger.LogError("Error while polling status info from device", e);
+                _logger.LogError(e, "Error while polling status info from device");
             }
 
             return Task.CompletedTask;

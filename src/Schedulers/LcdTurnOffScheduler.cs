@@ -44,7 +44,7 @@ namespace DeviceProxy.Schedulers
             }
             catch (Exception e)
             {
-                _logger.LogError("Error while turning off LCDs", e);
+                _logger.LogError(e, "Error while turning off LCDs");
             }
 
             return Task.CompletedTask;

@@ -1,4 +1,5 @@
 using DeviceProxy.Device.Abstract;
+using DeviceProxy.Device.Models;
 using DeviceProxy.Models;
 using System;
 using System.Collections.Generic;
@@ -80,6 +81,14 @@ namespace DeviceProxy.Device.Concrete
         public void GetVersion()
         {
             _writer.Write("v");
+        }
+        public void SetDaughterBoardType(DaughterBoardType type)
+        {
+            _writer.Write(string.Format("y{0}", (int)type));
+        }
+        public void DisableAutoPoll()
+        {
+            _writer.Write("w00");
         }
 
     }
