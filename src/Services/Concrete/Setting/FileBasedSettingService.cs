@@ -60,7 +60,7 @@ namespace DeviceProxy.Services.Concrete.Setting
             try
             {
                 // A missing, unreadable or invalid file falls back to the defaults.
-                return JsonSerializer.Deserialize<IDictionary<string, string>>(File.ReadAllText(_settingFilePath), null);
+                return JsonSerializer.Deserialize<IDictionary<string, string>>(File.ReadAllText(_settingFilePath), (JsonSerializerOptions)null);
             }
             catch (Exception e)
             {
