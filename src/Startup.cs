@@ -203,7 +203,7 @@ namespace DeviceProxy
                             {
                                 ContentSerializer = new NewtonsoftJsonContentSerializer(new JsonSerializerSettings { ContractResolver = new CamelCasePropertyNamesContractResolver() }),
                             }
-                        ).ConfigureHttpClient(c => c.BaseAddress = new Uri(@"https://www.remote-server.example"))
+                        ).ConfigureHttpClient(c => c.BaseAddress = new Uri(Configuration["remoteServerAddress"]))
                         .AddHttpMessageHandler<VerboseHttpMessageHandler<IRemoteServerApi>>();
             }
 

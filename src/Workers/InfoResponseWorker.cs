@@ -10,6 +10,7 @@ using DeviceProxy.Models;
 using DeviceProxy.Services.Concrete;
 using DeviceProxy.Services.Concrete.Setting;
 using Microsoft.Extensions.Logging;
+using PingResponse = DeviceProxy.RemoteServer.Models.PingResponse;
 
 namespace DeviceProxy.Workers
 {
