@@ -4,22 +4,21 @@ using System.IO;
 using System.Linq;
 using Azure.Storage.Blobs;
 using DeviceProxy.Services.Abstraction;
+using Microsoft.Extensions.Configuration;
 
 namespace DeviceProxy.Services.Concrete.Firmware
 {
     /// <summary>
-    /// Remote firmware store backed by one blob container reached through a fixed container URL.
+    /// Remote firmware store backed by one blob container reached through the container URL
+    /// configured under "firmwareStorageUrl".
     /// </summary>
     public class AzureStorageService : IRemoteStorageService
     {
-        private static readonly string _containerUrl =
-            @"https://firmware-storage.example/firmware?sv=2020-04-08&sr=c&sp=rl&sig=SAS_SIGNATURE_PLACEHOLDER";
-
         private readonly BlobContainerClient _blobContainer;
 
-        public AzureStorageService()
+        public AzureStorageService(IConfiguration configuration)
         {
-            _blobContainer = new BlobContainerClient(new Uri(_containerUrl));
+            _blobContainer = new BlobContainerClient(new Uri(configuration["firmwareStorageUrl"]));
         }
 
         public void Save(string fileName, string pathToSave)
