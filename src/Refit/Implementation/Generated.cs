@@ -15,7 +15,7 @@ namespace Refit.Implementation
     using global::System.Diagnostics.CodeAnalysis;
     using global::System.Diagnostics;
     using global::System.Reflection;
-    using global::DeviceProxyRefitInternalGenerated;
+    using global::DeviceProxy.RefitInternalGenerated;
 
     /// <inheritdoc />
     [ExcludeFromCodeCoverage]
@@ -23,7 +23,7 @@ namespace Refit.Implementation
     [Preserve]
     [Obfuscation(Exclude=true)]
     [EditorBrowsable(global::System.ComponentModel.EditorBrowsableState.Never)]
-    internal static class Generated
+    internal static class GeneratedDeviceProxy
     {
         /// <inheritdoc />
         [ExcludeFromCodeCoverage]
