@@ -23,6 +23,13 @@ namespace DeviceProxy.Tests.Helpers
     /// </summary>
     public sealed class ProxyHost : IDisposable
     {
+        static ProxyHost()
+        {
+            // The program blocks pool threads (delayed writes, .Result); with several hosts running
+            // at once the pool would otherwise start their workers late.
+            ThreadPool.SetMinThreads(64, 64);
+        }
+
         public ProxyHost(string deviceMode, Dictionary<string, string> settings = null, Dictionary<string, string> configuration = null, string environment = "Production")
         {
             Directory.CreateDirectory(Folder);
@@ -64,9 +71,14 @@ namespace DeviceProxy.Tests.Helpers
 
         public T Get<T>() => Host.Services.GetRequiredService<T>();
 
+        /// <summary>
+        /// Starts the host and gives the workers a moment to subscribe, as they do on a task of
+        /// their own.
+        /// </summary>
         public ProxyHost Start()
         {
             Host.Start();
+            Thread.Sleep(500);
             return this;
         }
 
