@@ -216,6 +216,7 @@ namespace DeviceProxy
             // In development IRemoteServerApi is the dummy, and it is wrapped by the auto-recover
             // decorator too.
             services.Decorate<IRemoteServerApi, AutoRecoverConnectionRemoteServerApi>();
+            services.Decorate<IRemoteServerApi, VerboseRemoteServerApi>();
 
             // scheduling
             services.AddSingleton<ILcdTurnOffScheduleProvider, SettingBasedLcdTurnOffScheduleProvider>();

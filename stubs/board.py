@@ -7,7 +7,8 @@ the port resets a board) and, on the main board, on "r". Commands arrive with no
 second apart, so each burst of bytes is one command; replies end with "\\r\\n". Every command is
 appended to --log. A firmware that the programmer stand-in flashed to this port (its --log) becomes
 the version reported from the next reboot.
-.NET's SerialPort needs serial/modemlines.so preloaded to open a pty (see serial/with-shim.sh).
+.NET's SerialPort needs serial/modemlines.so preloaded to open a pty; stubs/run.sh and the test
+project's serial.runsettings set LD_PRELOAD.
 """
 import argparse
 import os

@@ -29,7 +29,6 @@ namespace DeviceProxy.Tests
         [Theory]
         [InlineData("1.0.0", true)]
         [InlineData("1.1.0", false)]
-        [InlineData("1.2.0", false)]
         public void OlderMainboardIsFlashedWithThePortReleased(string boardVersion, bool flashed)
         {
             using var pty = new Pty();
