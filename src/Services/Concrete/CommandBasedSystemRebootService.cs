@@ -1,4 +1,4 @@
-using System.Diagnostics;
+using DeviceProxy.Helpers;
 using DeviceProxy.Services.Abstraction;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Logging;
@@ -21,20 +21,7 @@ namespace DeviceProxy.Services.Concrete
 
         public void Reboot()
         {
-            var process = new Process
-            {
-                StartInfo = new ProcessStartInfo
-                {
-                    FileName = _configuration.GetSection("rebootCmd:cmd").Value,
-                    Arguments = _configuration.GetSection("rebootCmd:args").Value,
-                    RedirectStandardOutput = true,
-                    UseShellExecute = false,
-                    CreateNoWindow = true
-                }
-            };
-            process.Start();
-            var result = process.StandardOutput.ReadToEnd();
-            process.WaitForExit();
+            var result = ProcessHelper.Run(_configuration.GetSection("rebootCmd:cmd").Value, _configuration.GetSection("rebootCmd:args").Value);
 
             _logger.LogInformation("Reboot command completed with following message: {0}", result);
         }

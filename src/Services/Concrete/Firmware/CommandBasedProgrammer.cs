@@ -1,4 +1,4 @@
-using System.Diagnostics;
+using DeviceProxy.Helpers;
 using DeviceProxy.Services.Abstraction;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Logging;
@@ -25,23 +25,7 @@ namespace DeviceProxy.Services.Concrete.Firmware
             var cmd = _configuration.GetSection("programmerCmd:cmd").Value;
             // The template takes the port as {0} and the firmware path as {1}.
             var argTemplate = _configuration.GetSection("programmerCmd:argTemplate").Value;
-            var process = new Process
-            {
-                StartInfo = new ProcessStartInfo
-                {
-                    FileName = cmd,
-                    Arguments = string.Format(argTemplate, portName, firmwareFilePath),
-                    RedirectStandardOutput = true,
-                    UseShellExecute = false,
-                    CreateNoWindow = true
-                }
-            };
-            process.Start();
-            // Standard output is read to the end before waiting for exit so a full output pipe
-            // cannot block the child process.
-            var result = process.StandardOutput.ReadToEnd();
-            // The exit code is not checked; completion is logged whatever the programmer reported.
-            process.WaitForExit();
+            var result = ProcessHelper.Run(cmd, string.Format(argTemplate, portName, firmwareFilePath));
 
             _logger.LogInformation("Programming completed with following message from programmer: {0}", result);
         }
