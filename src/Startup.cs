@@ -141,8 +141,9 @@ namespace DeviceProxy
             }
 
             // Open generic registration, so each VerboseHttpMessageHandler<T> used by
-            // AddHttpMessageHandler can be resolved.
-            services.AddSingleton(typeof(VerboseHttpMessageHandler<>));
+            // AddHttpMessageHandler can be resolved; transient, as each handler pipeline the
+            // factory builds needs a handler of its own.
+            services.AddTransient(typeof(VerboseHttpMessageHandler<>));
             services.AddSingleton<IResponseMessageFactory, ResponseMessageFactory>();
 
             // firmwares

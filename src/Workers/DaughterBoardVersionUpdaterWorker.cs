@@ -95,15 +95,22 @@ namespace DeviceProxy.Workers
         private Version ReadVersion()
         {
             _serialPort.Open();
-            // Waits 2 seconds after opening, then drops whatever arrived in that time, so the
-            // reply to "v" is not mixed with earlier output.
-            Thread.Sleep(TimeSpan.FromSeconds(2));
-            _serialPort.DiscardInBuffer();
-            _serialPort.Write("v");
+            VersionResponse response;
+            try
+            {
+                // Waits 2 seconds after opening, then drops whatever arrived in that time, so the
+                // reply to "v" is not mixed with earlier output.
+                Thread.Sleep(TimeSpan.FromSeconds(2));
+                _serialPort.DiscardInBuffer();
+                _serialPort.Write("v");
 
-            var response = WaitUntilVersionResponse<VersionResponse>();
-
-            _serialPort.Close();
+                response = WaitUntilVersionResponse<VersionResponse>();
+            }
+            finally
+            {
+                // Closed even when the board is gone mid-check, so the next check can open it.
+                _serialPort.Close();
+            }
 
             // A reply with any prefix other than "d" counts as no version and results in null.
             if (response?.Prefix == "d")
@@ -164,14 +171,21 @@ namespace DeviceProxy.Workers
         private Version GetVersionFromReboot()
         {
             _serialPort.Open();
-            // Raising DTR resets the board, and the version is then taken from the reboot message
-            // it prints.
-            _serialPort.DtrEnable = true;
+            RebootResponse response;
+            try
+            {
+                // Raising DTR resets the board, and the version is then taken from the reboot
+                // message it prints.
+                _serialPort.DtrEnable = true;
 
-            var response = WaitUntilVersionResponse<RebootResponse>();
+                response = WaitUntilVersionResponse<RebootResponse>();
 
-            _serialPort.DtrEnable = false;
-            _serialPort.Close();
+                _serialPort.DtrEnable = false;
+            }
+            finally
+            {
+                _serialPort.Close();
+            }
 
             if (response?.Prefix == "d")
             {

@@ -1,8 +1,13 @@
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
+using System.Threading.Tasks;
 using DeviceProxy.Device.Abstract;
 using DeviceProxy.Tests.Helpers;
+using DeviceProxy.Workers;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
 using Xunit;
 
 namespace DeviceProxy.Tests
@@ -100,6 +105,35 @@ namespace DeviceProxy.Tests
 
             Wait.Until(() => host.Programmed, p => p.Length == 1, "the programmer");
             Assert.Equal($"{daughter.SlavePath} {Path.Combine(host.FirmwareCache, "fd1.1.0.hex")}", host.Programmed[0]);
+        }
+
+        [Fact]
+        public void DaughterBoardUnpluggedDuringACheckIsCheckedAgainWhenBack()
+        {
+            using var pty = new Pty();
+            using var daughter = new Pty();
+            using var replugged = new Pty();
+            var link = Path.Combine(Path.GetTempPath(), "deviceproxy-tests", Path.GetRandomFileName());
+            Directory.CreateDirectory(Path.GetDirectoryName(link));
+            File.CreateSymbolicLink(link, daughter.SlavePath);
+            using var host = new ProxyHost("serial", new() { ["portName"] = pty.SlavePath, ["daughterBoardPortName"] = link });
+            host.Start();
+
+            Wait.Until(() => daughter.Commands, c => c.Contains("(open)"), "the daughter board check", 45);
+            daughter.Unplug();
+            Thread.Sleep(3000);
+            File.Delete(link);
+            File.CreateSymbolicLink(link, replugged.SlavePath);
+            Task.Run(() =>
+            {
+                replugged.WaitFor("v");
+                replugged.Send("v=d1.0.0");
+            });
+            var worker = host.Host.Services.GetServices<IHostedService>().OfType<DaughterBoardVersionUpdaterWorker>().Single();
+            typeof(DaughterBoardVersionUpdaterWorker).GetMethod("DoUpdate", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(worker, new object[] { null });
+
+            Assert.Contains("v", replugged.Commands);
+            File.Delete(link);
         }
     }
 }

@@ -10,6 +10,9 @@ using DeviceProxy.RemoteServer.Models;
 using DeviceProxy.Schedulers;
 using DeviceProxy.Services.Abstraction;
 using DeviceProxy.Tests.Helpers;
+using Microsoft.Extensions.Http;
+using Microsoft.Extensions.Options;
+using Refit;
 using Xunit;
 
 namespace DeviceProxy.Tests
@@ -20,7 +23,9 @@ namespace DeviceProxy.Tests
     /// </summary>
     public class HttpModeTests
     {
-        private const string Status = "{\"auth\":\"true\",\"boot\":\"false\",\"color\":\"000050100\",\"rgb1\":\"NC\",\"rgb2\":\"NNNNNNNNN\",\"ldr1\":5,\"ldr2\":6,\"sequenceID\":6,\"door\":true,\"fan\":[{\"name\":\"1\",\"speed\":1000},{\"name\":\"2\",\"speed\":900}],\"mac\":\"02:00\",\"tag\":2,\"temp\":21.5,\"version\":\"1.0.0\",\"swipedCard\":\"1234\"}";
+        private const string Status = "{\"auth\":\"true\",\"boot\":\"false\",\"color\":\"000050100\",\"rgb1\":\"NC\",\"rgb2\":\"NNNNNNNNN\",\"ldr1\":5,\"ldr2\":6,\"sequenceID\":6,\"door\":\"1\",\"fan\":[{\"name\":\"1\",\"speed\":1000},{\"name\":\"2\",\"speed\":900}],\"mac\":\"02:00\",\"tag\":2,\"temp\":21.5,\"version\":\"1.0.0\",\"swipedCard\":\"1234\"}";
+
+        private static readonly DeviceStatus PingStatus = new DeviceStatus(true, true, default, false, 0, 0, 0, 0, 0, default, default, new string[0], new string[0], "unit-7", 6, "", null, "1.0.0", null, null, null, null);
 
         [Fact]
         public void PollReportsTheHttpStatusAndTheAnswerReachesTheBoard()
@@ -53,20 +58,31 @@ namespace DeviceProxy.Tests
             host.Http.Answer("POST /rebootModem", "");
             host.Start();
             var server = host.Get<IRemoteServerApi>();
-            var status = new DeviceStatus(true, true, default, false, 0, 0, 0, 0, 0, default, default, new string[0], new string[0], "unit-7", 6, "", null, "1.0.0", null, null, null, null);
             int ModemReboots() => host.Http.Requests.Count(r => r.Route == "POST /rebootModem");
 
-            Assert.ThrowsAny<Exception>(() => server.Ping(status).GetAwaiter().GetResult());
-            Assert.ThrowsAny<Exception>(() => server.Ping(status).GetAwaiter().GetResult());
+            Assert.ThrowsAny<Exception>(() => server.Ping(PingStatus).GetAwaiter().GetResult());
+            Assert.ThrowsAny<Exception>(() => server.Ping(PingStatus).GetAwaiter().GetResult());
             Wait.Until(ModemReboots, n => n == 1, "the modem reboot");
             Thread.Sleep(1500);
             Assert.Equal(1, ModemReboots());
 
-            Assert.ThrowsAny<Exception>(() => server.Ping(status).GetAwaiter().GetResult());
+            Assert.ThrowsAny<Exception>(() => server.Ping(PingStatus).GetAwaiter().GetResult());
             host.Http.Answer("POST /ping.json", StatusCycleTests.Answer.Replace("RESET", "false"));
-            Assert.Equal(7, server.Ping(status).Result.Sequence);
+            Assert.Equal(7, server.Ping(PingStatus).Result.Sequence);
             Thread.Sleep(2000);
             Assert.Equal(1, ModemReboots());
+        }
+
+        [Fact]
+        public void RemoteServerClientIsBuiltAgainAfterItsHandlerExpires()
+        {
+            using var host = new ProxyHost("http");
+            host.Get<IOptionsMonitor<HttpClientFactoryOptions>>().Get(UniqueName.ForType<IRemoteServerApi>()).HandlerLifetime = TimeSpan.FromSeconds(1);
+            host.Http.Answer("POST /ping.json", StatusCycleTests.Answer.Replace("RESET", "false"));
+            host.Start();
+            Thread.Sleep(1500);
+
+            Assert.Equal(7, host.Get<IRemoteServerApi>().Ping(PingStatus).Result.Sequence);
         }
 
         [Fact]

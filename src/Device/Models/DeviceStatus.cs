@@ -78,6 +78,7 @@ namespace DeviceProxy.Device.Models
         [JsonProperty("sequenceID")]
         public int Sequence { get; }
         [JsonProperty("door")]
+        [JsonConverter(typeof(StringBoolConverter))]
         public bool Door { get; }
         [JsonProperty("fan")]
         public IEnumerable<Fan> Fans { get; }

@@ -120,6 +120,15 @@ namespace DeviceProxy.Tests.Helpers
             _reader.Join();
         }
 
+        /// <summary>
+        /// Closes the pty as a board unplugged: the program's next write to its port fails.
+        /// </summary>
+        public void Unplug()
+        {
+            Dispose();
+            close(_master);
+        }
+
         private const short PollHangUp = 0x10;
 
         [StructLayout(LayoutKind.Sequential)]

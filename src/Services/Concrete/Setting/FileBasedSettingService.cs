@@ -42,7 +42,7 @@ namespace DeviceProxy.Services.Concrete.Setting
         {
             lock (_locker)
             {
-                var settings = LoadSetting();
+                var settings = LoadSetting(false);
                 // When loading fell back to defaults, this writes into the default dictionary and
                 // then saves all defaults plus this key to the file.
                 settings[key] = value;
@@ -55,14 +55,16 @@ namespace DeviceProxy.Services.Concrete.Setting
             File.WriteAllText(_settingFilePath, JsonSerializer.Serialize(settings, new JsonSerializerOptions{WriteIndented = true}));
         }
 
-        private IDictionary<string, string> LoadSetting()
+        private IDictionary<string, string> LoadSetting(bool fallBackWhenUnreadable = true)
         {
             try
             {
-                // A missing, unreadable or invalid file falls back to the defaults.
+                // A missing or invalid file falls back to the defaults, and so does an unreadable one
+                // unless fallBackWhenUnreadable is false, as AddOrUpdate would write the defaults
+                // over the stored settings.
                 return JsonSerializer.Deserialize<IDictionary<string, string>>(File.ReadAllText(_settingFilePath), (JsonSerializerOptions)null);
             }
-            catch (Exception e)
+            catch (Exception e) when (fallBackWhenUnreadable || !(e is IOException) || !File.Exists(_settingFilePath))
             {
                 _logger.LogError(e, "Error while loading file falling back to default values");
                 return _defaultSettings;
