@@ -1,3 +1,4 @@
+using System;
 using System.Diagnostics;
 
 namespace DeviceProxy.Helpers
@@ -5,7 +6,8 @@ namespace DeviceProxy.Helpers
     public static class ProcessHelper
     {
         /// <summary>
-        /// Runs the command, waits for it to exit and returns what it wrote to standard output.
+        /// Runs the command, waits for it to exit and returns what it wrote to standard output;
+        /// throws if it exits with a nonzero code.
         /// </summary>
         public static string Run(string fileName, string arguments)
         {
@@ -24,8 +26,12 @@ namespace DeviceProxy.Helpers
             // Standard output is read to the end before waiting for exit so a full output pipe
             // cannot block the child process.
             var result = process.StandardOutput.ReadToEnd();
-            // The exit code is not checked; the caller logs completion whatever the command reported.
             process.WaitForExit();
+            if (process.ExitCode != 0)
+            {
+                throw new InvalidOperationException($"{fileName} exited with code {process.ExitCode}: {result}");
+            }
+
             return result;
         }
     }

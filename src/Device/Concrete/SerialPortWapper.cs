@@ -62,7 +62,10 @@ namespace DeviceProxy.Device.Concrete
 
         public void Close()
         {
-            _serialPortProvider.CurrentPort.Close();
+            lock (_portOperationSynchronizer)
+            {
+                _serialPortProvider.CurrentPort.Close();
+            }
         }
 
         public void Write(string data)
