@@ -14,13 +14,10 @@ namespace DeviceProxy.Helpers
             return list
                 .Where(f => f.Length > 8)
                 .Where(f => f.StartsWith("f" + prefix) && f.EndsWith(".hex"))
-                .Select(f => { var x =  f.Substring(2, f.IndexOf(".hex") - 2);
-                    return x;
-                })
+                .Select(f => f.Substring(2, f.IndexOf(".hex") - 2))
                 .Select(ToVersion)
                 .Where(f => f != null)
                 .Where(f => upTo == null || f <= upTo)
-                .Select(f => f)
                 .OrderByDescending(f => f)
                 .FirstOrDefault();
         }

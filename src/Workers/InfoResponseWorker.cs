@@ -97,16 +97,14 @@ namespace DeviceProxy.Workers
                                 2,
                                 async l2 =>
                                 {
-                                    var result =  await _remoteServerApi.Ping(
+                                    // This is set inside an async lambda, so whether it is
+                                    // assigned before the return depends on how
+                                    // PopAvaliableResponses runs its callback.
+                                    serverResponse = await _remoteServerApi.Ping(
                                         GenerateStatusData(
                                             response,
                                             l1.Select(c => c.Response),
                                             l2.Select(c => c.Response)));
-
-                                    // This is set inside an async lambda, so whether it is
-                                    // assigned before the return depends on how
-                                    // PopAvaliableResponses runs its callback.
-                                    serverResponse = result;
                                 });
 
                         return Task.CompletedTask;
