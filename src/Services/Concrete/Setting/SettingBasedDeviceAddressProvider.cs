@@ -9,7 +9,7 @@ namespace DeviceProxy.Services.Concrete.Setting
     {
         private const string _key = "deviceAddress";
 
-        public SettingBasedDeviceAddressProvider(ISettingService settingService) : base(settingService, "deviceAddress")
+        public SettingBasedDeviceAddressProvider(ISettingService settingService) : base(settingService, _key)
         {
         }
     }

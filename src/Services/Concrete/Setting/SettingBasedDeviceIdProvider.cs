@@ -9,7 +9,7 @@ namespace DeviceProxy.Services.Concrete.Setting
     {
         private const string _key = "deviceId";
 
-        public SettingBasedDeviceIdProvider(ISettingService settingService) : base(settingService, "deviceId")
+        public SettingBasedDeviceIdProvider(ISettingService settingService) : base(settingService, _key)
         {
         }
     }

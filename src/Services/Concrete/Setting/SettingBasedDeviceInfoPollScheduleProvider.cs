@@ -10,7 +10,7 @@ namespace DeviceProxy.Services.Concrete.Setting
     {
         private const string _key = "DeviceInfoPollerScheduler";
 
-        public SettingBasedDeviceInfoPollScheduleProvider(ISettingService settingService) : base(settingService, "DeviceInfoPollerScheduler")
+        public SettingBasedDeviceInfoPollScheduleProvider(ISettingService settingService) : base(settingService, _key)
         {
         }
     }

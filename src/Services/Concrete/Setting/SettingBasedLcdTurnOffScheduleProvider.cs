@@ -9,7 +9,7 @@ namespace DeviceProxy.Services.Concrete.Setting
     {
         private const string _key = "LcdTurnOffSchedule";
 
-        public SettingBasedLcdTurnOffScheduleProvider(ISettingService settingService) : base(settingService, "LcdTurnOffSchedule")
+        public SettingBasedLcdTurnOffScheduleProvider(ISettingService settingService) : base(settingService, _key)
         {
         }
     }
