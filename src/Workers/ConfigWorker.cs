@@ -2,6 +2,7 @@ using System;
 using System.Threading.Tasks;
 using DeviceProxy.Device.Abstract;
 using DeviceProxy.Device.Models.Responses;
+using DeviceProxy.Models;
 using DeviceProxy.Services.Abstraction;
 using DeviceProxy.Services.Concrete.Firmware;
 using DeviceProxy.Services.Concrete.Setting;
@@ -58,7 +59,7 @@ namespace DeviceProxy.Workers
             _logger.LogInformation("Checking firmware version to update.");
             // Only a reboot message with the "p" prefix leads to a mainboard firmware check; other
             // prefixes only receive the settings.
-            if (response.Prefix == "p")
+            if (response.Prefix == Devices.MainboradVersionPrefix)
             {
                 _mainboardFirmwareUpdaterService.EnsureLastFirmwareInstalled(response.VersionNumber);
             }

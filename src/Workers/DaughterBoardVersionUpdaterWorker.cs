@@ -4,6 +4,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using DeviceProxy.Device.Abstract;
 using DeviceProxy.Device.Models.Responses;
+using DeviceProxy.Models;
 using DeviceProxy.Services.Abstraction;
 using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
@@ -80,7 +81,7 @@ namespace DeviceProxy.Workers
 
                 _firmwareUpdaterService
                     .EnsureLastFirmwareInstalled(
-                        "d",
+                        Devices.DaughterBoardVersionPrefix,
                         version,
                         () => _serialPort.Close(),
                         () => { },
@@ -113,7 +114,7 @@ namespace DeviceProxy.Workers
             }
 
             // A reply with any prefix other than "d" counts as no version and results in null.
-            if (response?.Prefix == "d")
+            if (response?.Prefix == Devices.DaughterBoardVersionPrefix)
             {
                 return response?.VersionNumber;
             }
@@ -187,7 +188,7 @@ namespace DeviceProxy.Workers
                 _serialPort.Close();
             }
 
-            if (response?.Prefix == "d")
+            if (response?.Prefix == Devices.DaughterBoardVersionPrefix)
             {
                 return response?.VersionNumber;
             }

@@ -2,6 +2,7 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using DeviceProxy.Device.Abstract;
+using DeviceProxy.Models;
 using DeviceProxy.Services.Abstraction;
 using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
@@ -33,7 +34,7 @@ namespace DeviceProxy.Workers
 
         public Task StartAsync(CancellationToken cancellationToken)
         {
-            _timer = new Timer(DoSync, null, TimeSpan.FromSeconds(0), _syncCheckInterval);
+            _timer = new Timer(DoSync, null, TimeSpan.Zero, _syncCheckInterval);
 
             return Task.CompletedTask;
         }
@@ -53,8 +54,8 @@ namespace DeviceProxy.Workers
                 _logger.LogInformation("Syncing firmwares from remote storage to local cache");
                 // Both caches are synced before the version request, so that by the time the board
                 // answers and VersionUpdaterWorker acts, the newest firmware is already local.
-                _firmwareCacheServices.Sync("p");
-                _firmwareCacheServices.Sync("d");
+                _firmwareCacheServices.Sync(Devices.MainboradVersionPrefix);
+                _firmwareCacheServices.Sync(Devices.DaughterBoardVersionPrefix);
                 // The version request is answered through the VersionResponse stream, not returned
                 // here.
                 _deviceManager.GetVersion();

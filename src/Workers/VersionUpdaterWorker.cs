@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using DeviceProxy.Device.Abstract;
 using DeviceProxy.Device.Models.Responses;
+using DeviceProxy.Models;
 using DeviceProxy.Services.Concrete.Firmware;
 using Microsoft.Extensions.Logging;
 
@@ -14,7 +15,7 @@ namespace DeviceProxy.Workers
     /// </summary>
     public class VersionUpdaterWorker : ResponseMessageWorkerBase<VersionResponse>
     {
-        private static readonly IEnumerable<string> _ValidVersionPrefixes = new[] { "p", "h" };
+        private static readonly IEnumerable<string> _ValidVersionPrefixes = new[] { Devices.MainboradVersionPrefix, Devices.HttpBasedMainboradVersionPrefix };
         private readonly ILogger<VersionUpdaterWorker> _logger;
         private readonly IMainboardFirmwareUpdaterService _firmwareUpdaterService;
 

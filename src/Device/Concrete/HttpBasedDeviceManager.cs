@@ -24,7 +24,7 @@ namespace DeviceProxy.Device.Concrete
 
         public void GetVersion()
         {
-            _versionResponseDataChannel.EmitAsEvent(()  => new VersionResponse("h", System.Version.Parse(_deviceApi.GetVersion().Result.Replace("\"", ""))));
+            _versionResponseDataChannel.EmitAsEvent(()  => new VersionResponse(Devices.HttpBasedMainboradVersionPrefix, System.Version.Parse(_deviceApi.GetVersion().Result.Replace("\"", ""))));
         }
 
         public void OpenDoor()

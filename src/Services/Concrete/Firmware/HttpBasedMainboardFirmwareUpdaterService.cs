@@ -33,14 +33,14 @@ namespace DeviceProxy.Services.Concrete.Firmware
         {
             var preferredVersion = _preferredVersionsProvider.Get(Board.HttpBasedMainBorad);
             // The preferred version caps the choice; a null preference allows the newest one.
-            var suitableVersion = _firmwareRepository.GetLatestVersion("h", preferredVersion);
+            var suitableVersion = _firmwareRepository.GetLatestVersion(Devices.HttpBasedMainboradVersionPrefix, preferredVersion);
             // Only a strictly newer firmware found on disk starts an upload.
             if (suitableVersion != null && suitableVersion > current)
             {
-                _logger.LogWarning("Updating out of date firmware. Current version: {0}{1}, suitable version: {2}, preferred version: {3}", "h", current, suitableVersion,   
+                _logger.LogWarning("Updating out of date firmware. Current version: {0}{1}, suitable version: {2}, preferred version: {3}", Devices.HttpBasedMainboradVersionPrefix, current, suitableVersion,   
                     preferredVersion ?? (object) "latest");
                 // The file is sent under the name "update.zip" whatever its name on disk.
-                _deviceApi.Update(new FileInfoPart(new FileInfo(_firmwareRepository.GetFilePath(suitableVersion, "h")), "update.zip"));
+                _deviceApi.Update(new FileInfoPart(new FileInfo(_firmwareRepository.GetFilePath(suitableVersion, Devices.HttpBasedMainboradVersionPrefix)), "update.zip"));
             }
         }
     }

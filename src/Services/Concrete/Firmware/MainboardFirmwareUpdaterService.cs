@@ -11,7 +11,7 @@ namespace DeviceProxy.Services.Concrete.Firmware
     /// </summary>
     public class MainboardFirmwareUpdaterService :IMainboardFirmwareUpdaterService
     {
-        private const string _prefix = "p";
+        private const string _prefix = Devices.MainboradVersionPrefix;
         private readonly IChannelConnectionManager _channelConnectionManager;
         private readonly IPortCloser _portCloser;
         private readonly IActiveSerialPortService _activeSerialPortService;
