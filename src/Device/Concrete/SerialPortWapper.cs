@@ -31,8 +31,8 @@ namespace DeviceProxy.Device.Concrete
             {
                 while(_serialPortProvider.CurrentPort.BytesToRead > 0)
                 {
-                    var b = _serialPortProvider.CurrentPort.ReadLine();
-                    OnDataReceived?.Invoke(b);
+                    var line = _serialPortProvider.CurrentPort.ReadLine();
+                    OnDataReceived?.Invoke(line);
                 }
             }
             catch (Exception ex)
