@@ -8,16 +8,16 @@ namespace DeviceProxy.RefitInternalGenerated
     /// client type and its members are kept when unused code is stripped.
     /// </summary>
     [ExcludeFromCodeCoverage]
-    [AttributeUsageAttribute(AttributeTargets.Class | AttributeTargets.Struct | AttributeTargets.Enum | AttributeTargets.Constructor | AttributeTargets.Method | AttributeTargets.Property | AttributeTargets.Field | AttributeTargets.Event | AttributeTargets.Interface | AttributeTargets.Delegate)]
-    internal sealed class PreserveAttribute : System.Attribute {
-        //
-        // Summary:
-        //     Determines if all members of this type should be preserved.
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Struct | AttributeTargets.Enum | AttributeTargets.Constructor | AttributeTargets.Method | AttributeTargets.Property | AttributeTargets.Field | AttributeTargets.Event | AttributeTargets.Interface | AttributeTargets.Delegate)]
+    internal sealed class PreserveAttribute : Attribute {
+        /// <summary>
+        /// Determines if all members of this type should be preserved.
+        /// </summary>
         public bool AllMembers;
-        //
-        // Summary:
-        //     Determines if the preserved member should include the conditional compilation
-        //     symbol.
+        /// <summary>
+        /// Determines if the preserved member should include the conditional compilation
+        /// symbol.
+        /// </summary>
         public bool Conditional;
     }
 }

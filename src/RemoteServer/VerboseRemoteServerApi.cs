@@ -15,9 +15,9 @@ namespace DeviceProxy.RemoteServer
     public class VerboseRemoteServerApi : IRemoteServerApi
     {
         private readonly IRemoteServerApi _remoteServerApi;
-        private readonly Microsoft.Extensions.Logging.ILogger<VerboseRemoteServerApi> _logger;
+        private readonly ILogger<VerboseRemoteServerApi> _logger;
 
-        public VerboseRemoteServerApi(IRemoteServerApi remoteServerApi, Microsoft.Extensions.Logging.ILogger<VerboseRemoteServerApi> logger)
+        public VerboseRemoteServerApi(IRemoteServerApi remoteServerApi, ILogger<VerboseRemoteServerApi> logger)
         {
             _remoteServerApi = remoteServerApi;
             _logger = logger;

@@ -15,10 +15,10 @@ namespace DeviceProxy.Schedulers
     {
         private readonly IDeviceManager _deviceManager;
         private readonly ISleepModeService _sleepModeService;
-        private readonly Microsoft.Extensions.Logging.ILogger<LcdTurnOffScheduer> _logger;
+        private readonly ILogger<LcdTurnOffScheduer> _logger;
 
         public string Name { get { return "LcdTurnOffScheduer"; } }
-        public LcdTurnOffScheduer(IDeviceManager deviceManager, ISleepModeService sleepModeService, Microsoft.Extensions.Logging.ILogger<LcdTurnOffScheduer> logger)
+        public LcdTurnOffScheduer(IDeviceManager deviceManager, ISleepModeService sleepModeService, ILogger<LcdTurnOffScheduer> logger)
         {
             _deviceManager = deviceManager;
             _sleepModeService = sleepModeService;

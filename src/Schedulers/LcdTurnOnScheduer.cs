@@ -15,10 +15,10 @@ namespace DeviceProxy.Schedulers
     {
         private readonly IDeviceManager _deviceManager;
         private readonly ISleepModeService _sleepModeService;
-        private readonly Microsoft.Extensions.Logging.ILogger<LcdTurnOnScheduer> _logger;
+        private readonly ILogger<LcdTurnOnScheduer> _logger;
 
         public string Name { get { return "LcdTurnOnScheduer"; } }
-        public LcdTurnOnScheduer(IDeviceManager deviceManager, ISleepModeService sleepModeService, Microsoft.Extensions.Logging.ILogger<LcdTurnOnScheduer> logger)
+        public LcdTurnOnScheduer(IDeviceManager deviceManager, ISleepModeService sleepModeService, ILogger<LcdTurnOnScheduer> logger)
         {
             _deviceManager = deviceManager;
             _sleepModeService = sleepModeService;
