@@ -10,7 +10,7 @@ namespace DeviceProxy.Tests
 {
     /// <summary>
     /// The board message rules the jobs rest on, through the program's own factory and response
-    /// channel; job 11: five unreadable messages in a row reboot the board.
+    /// channel; five unreadable messages in a row reboot the board.
     /// </summary>
     public class BoardMessageTests
     {

@@ -13,7 +13,7 @@ using Xunit;
 namespace DeviceProxy.Tests
 {
     /// <summary>
-    /// Jobs 8, 9 and 10: the firmware cache, and flashing the main board (serial and HTTP) and the
+    /// The firmware cache, and flashing the main board (serial and HTTP) and the
     /// daughter board when they run older firmware than the cache holds.
     /// </summary>
     public class FirmwareTests

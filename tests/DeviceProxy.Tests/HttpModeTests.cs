@@ -18,7 +18,7 @@ using Xunit;
 namespace DeviceProxy.Tests
 {
     /// <summary>
-    /// Job 5: the status cycle through the board's HTTP API; job 12: internet recovery; job 13: the
+    /// The status cycle through the board's HTTP API; internet recovery; the
     /// Development run on the Dummy classes.
     /// </summary>
     public class HttpModeTests

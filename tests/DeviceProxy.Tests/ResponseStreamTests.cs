@@ -9,7 +9,7 @@ using Xunit;
 namespace DeviceProxy.Tests
 {
     /// <summary>
-    /// Job 3: a WebSocket client gets each line the board sends.
+    /// A WebSocket client gets each line the board sends.
     /// </summary>
     public class ResponseStreamTests
     {

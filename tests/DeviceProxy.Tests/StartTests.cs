@@ -10,7 +10,7 @@ using Xunit;
 namespace DeviceProxy.Tests
 {
     /// <summary>
-    /// Jobs 1 and 2: the program starts in each mode, and a raw command reaches the board.
+    /// The program starts in each mode, and a raw command reaches the board.
     /// </summary>
     public class StartTests
     {

@@ -14,8 +14,8 @@ using Xunit;
 namespace DeviceProxy.Tests
 {
     /// <summary>
-    /// Job 4: the serial status cycle, with only the port and the server's HTTP replaced at their
-    /// edge; its branches; and job 6, the LCD schedule's sleep mode.
+    /// The serial status cycle, with only the port and the server's HTTP replaced at their
+    /// edge; its branches; and the LCD schedule's sleep mode.
     /// </summary>
     public class StatusCycleTests
     {
@@ -67,7 +67,7 @@ namespace DeviceProxy.Tests
 
         /// <summary>
         /// Off, only the hello reaches the board; the answer's versions and colour are kept, and
-        /// the colour is what a reboot message then sets (job 7), with the other settings.
+        /// the colour is what a reboot message then sets, with the other settings.
         /// </summary>
         [Fact]
         public void RemoteCommandsOffKeepTheAnswerButSendNoCommands()
